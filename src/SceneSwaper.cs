@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SceneSwaper : MonoBehaviour
+{
+    int curScene;
+    private void Awake()
+    {
+        curScene = SceneManager.GetActiveScene().buildIndex;
+    }
+    public void NextScene ()
+    {
+        if (curScene + 1 <= SceneManager.sceneCountInBuildSettings - 1)
+        {
+            SceneManager.LoadScene(curScene + 1);
+
+        }
+        else
+        {
+            SceneManager.LoadScene(0);
+        }
+    }
+}
