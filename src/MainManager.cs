@@ -59,6 +59,8 @@ public class MainManager : MonoBehaviour
     {
         Application.targetFrameRate = 200;
         configData.OnEnable();
+        ParseMoneySetup(configData.moneySetup);
+        ResourcesManager.Instance.ParseResourceSetup(configData.resourceSetup);
     }
 
     public void ParseMoneySetup(MoneySetup[] source)
