@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class SoundManager : MonoBehaviour
@@ -13,8 +13,6 @@ public class SoundManager : MonoBehaviour
     public float enemyVolume;
     public FighterSounds playerSound;
     public FighterSounds enemySound;
-
-    Dictionary<AudioClip, AudioSource> sources = new Dictionary<AudioClip, AudioSource>();
 
     public static SoundManager Instance
     {
@@ -56,11 +54,12 @@ public class SoundManager : MonoBehaviour
 
     AudioSource SourceFor(AudioClip clip)
     {
-        if (!sources.ContainsKey(clip))
+        AudioSource source = GetComponents<AudioSource>().FirstOrDefault(s => s.clip == clip);
+        if (source == null)
         {
-            sources[clip] = gameObject.AddComponent<AudioSource>();
-            sources[clip].clip = clip;
+            source = gameObject.AddComponent<AudioSource>();
+            source.clip = clip;
         }
-        return sources[clip];
+        return source;
     }
 }
