@@ -30,7 +30,7 @@ namespace UnityEngine
 
         static void Pass(int stage, string message)
         {
-            foreach (Behaviour b in GameObject.all.ToArray().SelectMany(g => g.components.ToArray()).OfType<Behaviour>().ToArray())
+            foreach (Behaviour b in GameObject.all.SelectMany(g => g.components).OfType<Behaviour>().ToArray())
             {
                 if (b && b.enabled && b.gameObject.activeSelf && b.stage == stage)
                 {
@@ -62,7 +62,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex)
         {
-            GameObject.all.ToArray().ToList().ForEach(Object.Destroy);
+            GameObject.all.ToList().ForEach(Object.Destroy);
             active = sceneBuildIndex;
             Engine.scenes[sceneBuildIndex]();
         }
