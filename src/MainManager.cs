@@ -105,7 +105,7 @@ public class MainManager : MonoBehaviour
         LocationsManager.Instance.SwitchToSelected();
 
         SoundManager.Instance.PlaySoundIfNotPlaying(SoundManager.Instance.musicMenu, 1f);
-        currentScreen = (GameObject)Instantiate(screenMM, canvas, false);
+        currentScreen = Instantiate(screenMM, canvas, false);
         CamMoveToMM();
     }
 
@@ -196,7 +196,7 @@ public class MainManager : MonoBehaviour
         else
         {
             Destroy(currentScreen);
-            currentScreen = (GameObject)Instantiate(screenFirst, canvas, false);
+            currentScreen = Instantiate(screenFirst, canvas, false);
             CamMoveToFirstLaunch();
         }
     }
@@ -206,7 +206,7 @@ public class MainManager : MonoBehaviour
         SoundManager.Instance.PlaySoundIfNotPlaying(SoundManager.Instance.musicMenu, 1f);
         PlayerPrefs.SetInt("FirstFighterSelected", 1);
         Destroy(currentScreen);
-        currentScreen = (GameObject)Instantiate(screenFighters, canvas, false);
+        currentScreen = Instantiate(screenFighters, canvas, false);
         LocationsManager.Instance.SwitchToSelected();
         CamMoveToSelectFighter1();
     }
@@ -215,7 +215,7 @@ public class MainManager : MonoBehaviour
     {
         SoundManager.Instance.PlaySoundIfNotPlaying(SoundManager.Instance.musicMenu, 1f);
         Destroy(currentScreen);
-        currentScreen = (GameObject)Instantiate(screenMM, canvas, false);
+        currentScreen = Instantiate(screenMM, canvas, false);
         LocationsManager.Instance.SwitchToSelected();
         CamMoveToMM();
         MenuFighters.Instance.HideAll();
@@ -225,7 +225,7 @@ public class MainManager : MonoBehaviour
     {
         SoundManager.Instance.PlaySoundIfNotPlaying(SoundManager.Instance.musicMenu, 1f);
         Destroy(currentScreen);
-        currentScreen = (GameObject)Instantiate(screenLocations, canvas, false);
+        currentScreen = Instantiate(screenLocations, canvas, false);
         LocationsManager.Instance.SwitchToSelected();
         CamMoveToLocations();
         idFighterP1 = FightersManager.Instance.selectedFighter;
@@ -236,7 +236,7 @@ public class MainManager : MonoBehaviour
     {
         SoundManager.Instance.PlaySoundIfNotPlaying(SoundManager.Instance.musicMenu, 1f);
         Destroy(currentScreen);
-        currentScreen = (GameObject)Instantiate(screenDifficulty, canvas, false);
+        currentScreen = Instantiate(screenDifficulty, canvas, false);
         LocationsManager.Instance.SwitchToSelected();
         CamMoveToDifficulty();
 
@@ -249,7 +249,7 @@ public class MainManager : MonoBehaviour
         SoundManager.Instance.PlaySoundIfNotPlaying(SoundManager.Instance.musicGame, 1f);
 
         Destroy(currentScreen);
-        currentScreen = (GameObject)Instantiate(screenBattleGUI, canvas, false);
+        currentScreen = Instantiate(screenBattleGUI, canvas, false);
         MenuFighters.Instance.HideAll();
         currentRound = 1;
         LANRIDORFlurry.Instance.pSetEventStr("Start Fight "
@@ -290,7 +290,7 @@ public class MainManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         SoundManager.Instance.PlaySound(SoundManager.Instance.musicGame, 1f);
 
-        currentScreen = (GameObject)Instantiate(screenBattleGUI, canvas, false);
+        currentScreen = Instantiate(screenBattleGUI, canvas, false);
         currentRound = 1;
 
         SoundManager.Instance.RegisterPlayerAndEnemy(AFConfigData.config.characters[idFighterP1], AFConfigData.config.characters[idFighterAI]);
@@ -342,7 +342,7 @@ public class MainManager : MonoBehaviour
         Destroy(BattleAI.Instance.gameObject);
 
         Destroy(currentScreen);
-        currentScreen = (GameObject)Instantiate(screenAfterFight, canvas, false);
+        currentScreen = Instantiate(screenAfterFight, canvas, false);
     }
 
     public void GoToScreen(GameObject screen)
