@@ -6,17 +6,17 @@ namespace MivoNor
     {
         public GameObject[] menu;
         public GameObject target;
-        private bool b;
+        private bool anyMenuOpen;
 
         private void Update()
         {
-            b = false;
+            anyMenuOpen = false;
 
             //target is active while any menu is open
-            foreach (GameObject gameObject in menu)
-            { if (gameObject != null) if (gameObject.activeSelf) { b = true; } }
+            foreach (GameObject panel in menu)
+            { if (panel != null) if (panel.activeSelf) { anyMenuOpen = true; } }
 
-            target.SetActive(b);
+            target.SetActive(anyMenuOpen);
         }
     }
 }
